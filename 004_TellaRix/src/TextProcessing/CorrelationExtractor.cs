@@ -51,11 +51,11 @@ namespace TellaRix.TextProcessing
                 if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(currentWordFound.TextHash, out var wordPos))
                 {
                     // Inspeciona todas as posições para fazer comparação inicial
-                    for (int l = 0; l < wordPos.Count; l++)
+                    for (int l = 0; l < wordPos.count; l++)
                     {
                         // Every position of the word in the main text starts its own candidate
                         // run, so repeated words can produce overlapping correlations.
-                        int startIdxMain = wordPos.Index[l];
+                        int startIdxMain = wordPos.idxToWordTuples[l];
 
                         // Agora sim procura sequências de palavras até encontrar diferenças
                         int curIdxMain = startIdxMain;

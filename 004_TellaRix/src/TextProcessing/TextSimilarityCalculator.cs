@@ -55,7 +55,7 @@ namespace TellaRix.TextProcessing
                 TextUtils.IterateWordTuples(text2, (tuple, _, _) =>
                 {
                     uniqueTuples.Add(tuple);
-                }, null, wordsEqual: 1);
+                }, null, minCharsPerWord: 1);
 
                 TextUtils.IterateWordTuples(text1, (tuple, _, _) =>
                 {
@@ -67,7 +67,7 @@ namespace TellaRix.TextProcessing
 
                     average.Add(0);
 
-                }, null, wordsEqual: 1);
+                }, null, minCharsPerWord: 1);
 
                 // The result is the share of text1's word tuples that also appear in text2, with
                 // repeats counted each time. With 3 of 4 present the result is 75.
@@ -91,7 +91,7 @@ namespace TellaRix.TextProcessing
                     // Storing only hash codes means two different tuples with colliding hashes
                     // count as a match.
                     uniqueTuples.Add(tuple.GetHashCode());
-                }, null, wordsEqual: 1);
+                }, null, minCharsPerWord: 1);
 
                 TextUtils.IterateWordTuples(text1, (tuple, _, _) =>
                 {
@@ -103,7 +103,7 @@ namespace TellaRix.TextProcessing
 
                     average.Add(0);
 
-                }, null, wordsEqual: 1);
+                }, null, minCharsPerWord: 1);
 
                 return average.GetAverage();
             }
@@ -121,7 +121,7 @@ namespace TellaRix.TextProcessing
                 TextUtils.IterateWordTuples(text2, (tuple, _, _) =>
                 {
                     uniqueTuples.Add(tuple.GetHashCode());
-                }, null, wordsEqual: 1);
+                }, null, minCharsPerWord: 1);
 
                 // Without a position index every tuple is counted, repeats included. With the
                 // index, each distinct hash counts once, so the two branches can give different

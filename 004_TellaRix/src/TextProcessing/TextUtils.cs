@@ -66,11 +66,9 @@ namespace TellaRix.TextProcessing
 					idxContents[numberWordPerTuple-2] = idxCur;
 					cur.Clear();
 					haveValidWord = false;
+					if (abort != null && abort())
+						break;
 				}
-				// haveValidWord was reset just above, so this condition is never true and abort is
-				// never called.
-				if (haveValidWord && (abort != null && abort()))
-					break;
 			}
 
 			// A word running to the end of the text has no closing separator; its end is estimated
@@ -123,9 +121,9 @@ namespace TellaRix.TextProcessing
 					idxLast = idxCur;
 					cur.Clear();
 					haveValidWord = false;
+					if (abort != null && abort())
+						break;
 				}
-				if (haveValidWord && (abort != null && abort()))
-					break;
 			}
 
 			// A lone word is reported only when the text is that word plus at most one character,
@@ -174,9 +172,9 @@ namespace TellaRix.TextProcessing
 					wordFound(cur.ToString(), idxStart, i);
 					cur.Clear();
 					haveValidWord = false;
+					if (abort != null && abort())
+						break;
 				}
-				if (haveValidWord && (abort != null && abort()))
-					break;
 			}
 
 			if (cur.Length > 0)
@@ -413,9 +411,7 @@ namespace TellaRix.TextProcessing
 			string input1 = input.Substring(0, input.Length / 2);
 			string input2 = input.Substring(input.Length / 2);
 
-			// A negative low hash sign-extends and sets all upper 32 bits, so the high half is
-			// lost in that case.
-			return ((long)GetHashCode(input1) << 32) | GetHashCode(input2);
+			return ((long)GetHashCode(input1) << 32) | (uint)GetHashCode(input2);
 		}
 
 		public static long GetHashCodeInt642(string input)
