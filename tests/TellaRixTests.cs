@@ -19,14 +19,14 @@ namespace Tests
         [Fact]
         public void ClearingKeepsLatinTextAndConvertsCyrillic()
         {
-            Assert.Equal("Ppivet café !", TextProcessor.ClearNonLatinInvalidChars("Привет café 漢字!"));
-            Assert.Equal("Ppivet café !", TextProcessor.ClearNonLatinCharsLowMem("Привет café 漢字!", 3));
+            Assert.Equal("Privet café !", TextProcessor.ClearNonLatinInvalidChars("Привет café 漢字!"));
+            Assert.Equal("Privet café !", TextProcessor.ClearNonLatinCharsLowMem("Привет café 漢字!", 3));
         }
 
         [Fact]
         public void CyrillicConverterAppliesTheFrontVowelRule()
         {
-            Assert.Equal("ceha czap` Shhyka", CyrillicToLatinConverter.Convert("цена царь Щука"));
+            Assert.Equal("cena czar` Shhuka sy`r", CyrillicToLatinConverter.Convert("цена царь Щука сыр"));
         }
 
         [Fact]
