@@ -42,6 +42,10 @@ namespace Tests
             Assert.Equal(found, CorrelationExtractor.BuildCorrelationList(new WordsAndPositionsArray(main, true), other, 3));
             Assert.Empty(CorrelationExtractor.BuildCorrelationList(main, other, 6));
             Assert.Empty(CorrelationExtractor.BuildCorrelationList((WordsAndPositionsArray)null, other, 3));
+
+            // "a b" occurs twice in the main text; the run found at the first must not shift the second.
+            c = Assert.Single(CorrelationExtractor.BuildCorrelationList("a b b z a b y w", "a b b y", 3));
+            Assert.Equal((0, 5, 0, 5), (c.DocTextPosStart, c.DocTextPosEnd, c.FoundTextPosStart, c.FoundTextPosEnd));
         }
 
         [Fact]

@@ -50,6 +50,7 @@ namespace TellaRix.TextProcessing
                 // Tenta encontrar o a palavra no dicionário do texto original (que deve estar indexado)
                 if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(currentWordFound.TextHash, out var wordPos))
                 {
+                    int lastIdxFound = startIdxFound;
                     // Inspeciona todas as posições para fazer comparação inicial
                     for (int l = 0; l < wordPos.count; l++)
                     {
@@ -87,7 +88,7 @@ namespace TellaRix.TextProcessing
                                     TotalFound++;
 
                                     // Atualiza para não ficar verificando a palavra novamente;
-                                    startIdxFound = curIdxFound;
+                                    lastIdxFound = Math.Max(lastIdxFound, curIdxFound);
                                 }
                                 else
                                 {
@@ -117,6 +118,7 @@ namespace TellaRix.TextProcessing
                             fullList.Add(corr);
                         }
                     }
+                    startIdxFound = lastIdxFound;
                 }
             }
 
