@@ -95,6 +95,14 @@ namespace Tests
             TextUtils.IterateSplitPartsRemovingWithCleanUp("  Hi. \t.\u0001Yo!", (p, s, e) => cleaned.Add($"{p}:{s}-{e}"), TextUtils.SentenceSeparatorChars);
             Assert.Equal(new[] { "Hi:2-4", "Yo:9-11" }, cleaned);
 
+            // A short last word is dropped like any other.
+            words.Clear();
+            TextUtils.IterateWords("ab c", (w, s, e) => words.Add(w), minCharsPerWord: 2);
+            Assert.Equal(new[] { "ab" }, words);
+            tuples.Clear();
+            TextUtils.IterateWordTuples("ab cd e", (w, s, e) => tuples.Add(w), minCharsPerWord: 2);
+            Assert.Equal(new[] { "ab cd" }, tuples);
+
             Assert.True(TextUtils.IsWordSepChar('|'));
             Assert.False(TextUtils.IsWordSepChar('\''));
 

@@ -71,6 +71,8 @@ namespace TellaRix.TextProcessing
 				}
 			}
 
+			if (cur.Length < minCharsPerWord)
+				cur.Clear();
 			// A word running to the end of the text has no closing separator; its end is estimated
 			// from the joined length rather than a text index.
 			if (!String.IsNullOrEmpty(cont[0]) && cur.Length > 0)
@@ -126,12 +128,14 @@ namespace TellaRix.TextProcessing
 				}
 			}
 
+			if (cur.Length < minCharsPerWord)
+				cur.Clear();
 			// A lone word is reported only when the text is that word plus at most one character,
 			// so a single-word text still yields one hash.
 			if (last.Length > 0 && cur.Length > 0)
 				wordFound(last + " " + cur.ToString(), idxLast, idxLast + (last + " " + cur).Length);
 			else if (cur.Length > 0 && text.Length <= cur.Length+1)
-				wordFound(cur.ToString(), idxLast, idxLast + cur.Length);
+				wordFound(cur.ToString(), idxCur, idxCur + cur.Length);
 		}
 
 
@@ -177,6 +181,8 @@ namespace TellaRix.TextProcessing
 				}
 			}
 
+			if (cur.Length < minCharsPerWord)
+				cur.Clear();
 			if (cur.Length > 0)
 				wordFound(cur.ToString(), idxStart, idxStart + cur.Length);
 		}
