@@ -149,6 +149,7 @@ namespace Tests
         public void FixBrokenTextJoinsLinesThatDoNotEndASentence()
         {
             Assert.Equal("This line is broken.\nNext one.\n- item", TextUtils.FixBrokenText("This line\nis broken.\n\nNext one.\n- item"));
+            Assert.Equal("One sentence over three lines.", TextUtils.FixBrokenText("One sentence\nover three\nlines."));
         }
     }
 }

@@ -499,8 +499,8 @@ namespace TellaRix.TextProcessing
 					continue;
 				if (!Char.IsLetter(nextLine[0]))
 					continue;
-				parts[i] = curLine.TrimEnd()+" "+nextLine.TrimStart();
-				parts[i+1] = "\0";
+				parts[i+1] = curLine.TrimEnd()+" "+nextLine.TrimStart();
+				parts[i] = "\0";
 			}
 
 			return string.Join("\n", parts.Where(w=>w!="\0")).Trim();
