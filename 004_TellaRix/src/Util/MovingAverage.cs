@@ -47,6 +47,7 @@ namespace TellaRix.Util
         {
             lock (Sync)
             {
+                var first = Count == 0;
                 if (Count >= Limit)
                 {
                     // Remove o valor antigo
@@ -57,14 +58,12 @@ namespace TellaRix.Util
                 Count++;
                 Total += value;
                 
-                if (value > MaxFound)
+                if (first || value > MaxFound)
                 {
                     MaxFound = value;
                 }
 
-                // Zero doubles as "no minimum yet", so after a real 0 the next value always
-                // replaces it.
-                if (MinFound == 0 || value < MinFound)
+                if (first || value < MinFound)
                 {
                     MinFound = value;
                 }
