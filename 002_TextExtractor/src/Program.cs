@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-using L = MP.FilterReader.FilterReader;
+using FilterReader = MP.FilterReader.FilterReader;
 
 namespace TextExtractor {
     class Program {
@@ -16,10 +16,9 @@ namespace TextExtractor {
                 // Set before any output is written so the extracted text reaches standard output
                 // as UTF-8 rather than the console's default code page.
                 Console.OutputEncoding = System.Text.Encoding.UTF8;
-                L reader = new L(args[0]);
                 // Disposing through TextReader releases the filter once the text is read.
-                using (TextReader st = reader)
-                    Console.Write(st.ReadToEnd());
+                using (TextReader reader = new FilterReader(args[0]))
+                    Console.Write(reader.ReadToEnd());
             } catch (Exception e) {
                 Console.Error.WriteLine(e.Message);
                 Environment.Exit(1);
