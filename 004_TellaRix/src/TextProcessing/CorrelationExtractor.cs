@@ -66,13 +66,13 @@ namespace TellaRix.TextProcessing
                         int TotalFound = 2; // Contagem inicial de palavras da sequência
                         WordTuple currentWordFoundForEndPos = currentWordFound;
                         WordTuple currentWordMainForEndPos = wordsAndPositionsWithIndexesMain.wordTuples[startIdxMain];
-                        bool lastWhileLoopInteraction;
+                        bool lastWhileLoopIteration;
 
                         do
                         {
                             curIdxMain++;
                             curIdxFound++;
-                            lastWhileLoopInteraction = false;
+                            lastWhileLoopIteration = false;
 
                             // Verifica se ainda há palavras para comparar em ambos os textos
                             if (curIdxFound < wordsAndPositionsWithoutIndexesFound.wordTuples.Length && curIdxMain < wordsAndPositionsWithIndexesMain.wordTuples.Length)
@@ -93,15 +93,15 @@ namespace TellaRix.TextProcessing
                                 else
                                 {
                                     // Se as palavras são diferentes, marque como último loop
-                                    lastWhileLoopInteraction = true;
+                                    lastWhileLoopIteration = true;
                                 }
                             }
                             else
                             {
-                                lastWhileLoopInteraction = true;
+                                lastWhileLoopIteration = true;
                             }
 
-                        } while (!lastWhileLoopInteraction);
+                        } while (!lastWhileLoopIteration);
 
                         // Correlation ids run 1, 2, 3… in the order they were added.
                         if (TotalFound >= NMinWordsSeq)
