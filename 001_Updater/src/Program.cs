@@ -22,13 +22,13 @@ namespace Updater
                 Process[] processes = Process.GetProcessesByName(args[0]);
                 // The ten-second limit is shared by all processes, not per process; once it
                 // passes, each remaining wait ends after one sleep.
-                int currentTick = System.Environment.TickCount;
+                int startTick = System.Environment.TickCount;
                 foreach (Process process in processes)
                 {
                     while (!process.HasExited)
                     {
                         Thread.Sleep(100);
-                        if (currentTick < (System.Environment.TickCount - 10000))
+                        if (startTick < (System.Environment.TickCount - 10000))
                             break;
                     }
                 }
