@@ -443,35 +443,35 @@ namespace TellaRix.TextProcessing
 
 		public static byte[] GetBytesCopy(string str)
 		{
-			var chars = new byte[str.Length * 2];
-			Buffer.BlockCopy(str.ToCharArray(), 0, chars, 0, chars.Length);
-			return chars;
+			var bytes = new byte[str.Length * 2];
+			Buffer.BlockCopy(str.ToCharArray(), 0, bytes, 0, bytes.Length);
+			return bytes;
 		}
 		public static unsafe byte[] GetBytesDumbUnsafe(string str)
 		{
 			// Keeps only the low byte of each char, so non-Latin-1 characters lose data.
-			var chars = new byte[str.Length];
+			var bytes = new byte[str.Length];
 			fixed (char* pch = str)
 			{
 				var ptr = pch;
 				var i = 0;
 				while (*ptr != '\0')
 				{
-					chars[i] = (byte)(*ptr);
+					bytes[i] = (byte)(*ptr);
 					ptr++;
 					i++;
 				}
 			}
-			return chars;
+			return bytes;
 		}
 		public static byte[] GetBytesDumb(string str)
 		{
-			var chars = new byte[str.Length];
+			var bytes = new byte[str.Length];
 			for (int i = 0; i < str.Length; i++)
 			{
-				chars[i] = (byte)str[i];
+				bytes[i] = (byte)str[i];
 			}
-			return chars;
+			return bytes;
 		}
 
 		/// <summary>
